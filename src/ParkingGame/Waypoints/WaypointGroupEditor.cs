@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace ParkingGame.Waypoints
+{
+	/// <summary>
+	/// ExecuteInEditMode makes Unity run this component's callbacks in the editor too.
+	/// </summary>
+	[ExecuteInEditMode]
+	public class WaypointGroupEditor : MonoBehaviour
+	{
+	
+	}
+}
