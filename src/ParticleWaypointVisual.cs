@@ -49,7 +49,7 @@ public class ParticleWaypointVisual : WaypointVisual
 			}
 			else
 			{
-				mat = renderers[0].sharedMaterial;
+				mat = renderers[i].sharedMaterial;
 				materialsToShared[renderers[i].sharedMaterial] = mat;
 				defaultColors[mat] = mat.GetColor(materialColorPorperty);
 			}

@@ -50,6 +50,7 @@ public class ParticleWaypointVisualBuoy : WaypointVisual
 		startingBounds = ParkingGame.Util.CalculateObjectBounds(gameObject);
 
 		CreateOutline(startingBounds);
+		InitMaterials();
 	}
 	
 	

@@ -103,7 +103,7 @@ namespace ParkingGame.Statistics
 				}
 			}
 
-			
+			RaiseGrip();
 		}
 
 		/// <summary>

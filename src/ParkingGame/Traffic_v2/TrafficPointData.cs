@@ -1,0 +1,6 @@
+namespace ParkingGame.Traffic_v2
+{
+	public class TrafficPointData
+	{
+	}
+}
