@@ -11,6 +11,8 @@ namespace AerServ
 		public static bool fill = true;
 		public static string sdkId;
 		public static bool bannerShown;
+		/// <summary>The last banner asked for: placement, width, height, position (0 top).</summary>
+		public static object[] banner;
 		static OnAerServEvent bannerCallback, adCallback;
 
 		public static void InitSdk(string id) { sdkId = id; }
@@ -18,6 +20,7 @@ namespace AerServ
 		public static void ShowBanner(string placement, int width, int height, int position, OnAerServEvent callback, object options)
 		{
 			bannerCallback = callback;
+			banner = new object[] { placement, width, height, position };
 			bannerShown = fill;
 			callback(fill ? 1 : 0, placement);
 		}
