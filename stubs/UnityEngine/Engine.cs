@@ -136,36 +136,39 @@ namespace UnityEngine
 
 		internal static void CopyFields(object source, object target)
 		{
-			for (Type type = source.GetType(); type != typeof(Component); type = type.BaseType)
+			foreach (FieldInfo field in Fields(source.GetType()).Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField))))
 			{
-				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (field.IsPublic || field.IsDefined(typeof(SerializeField))) field.SetValue(target, field.GetValue(source));
-				}
+				field.SetValue(target, field.GetValue(source));
 			}
 		}
 
 		/// <summary>Points a copy's fields that hold objects of the copied hierarchy at their copies.</summary>
 		internal static void Remap(object target, Dictionary<Object, Object> copies)
 		{
-			for (Type type = target.GetType(); type != typeof(Component); type = type.BaseType)
+			foreach (FieldInfo field in Fields(target.GetType()))
 			{
-				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				object value = field.GetValue(target);
+				Object copy;
+				if (value is Object && copies.TryGetValue((Object)value, out copy)) field.SetValue(target, copy);
+				var array = value as Object[];
+				if (array != null && array.Any(o => o != null && copies.ContainsKey(o)))
 				{
-					object value = field.GetValue(target);
-					Object copy;
-					if (value is Object && copies.TryGetValue((Object)value, out copy)) field.SetValue(target, copy);
-					var array = value as Object[];
-					if (array != null && array.Any(o => o != null && copies.ContainsKey(o)))
+					var mapped = (Object[])array.Clone();
+					for (int i = 0; i < mapped.Length; i++)
 					{
-						var mapped = (Object[])array.Clone();
-						for (int i = 0; i < mapped.Length; i++)
-						{
-							if (mapped[i] != null && copies.TryGetValue(mapped[i], out copy)) mapped[i] = copy;
-						}
-						field.SetValue(target, mapped);
+						if (mapped[i] != null && copies.TryGetValue(mapped[i], out copy)) mapped[i] = copy;
 					}
+					field.SetValue(target, mapped);
 				}
+			}
+		}
+
+		/// <summary>The instance fields a script type declares, up to Component.</summary>
+		static IEnumerable<FieldInfo> Fields(Type type)
+		{
+			for (; type != typeof(Component); type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) yield return field;
 			}
 		}
 	}

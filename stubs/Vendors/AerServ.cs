@@ -10,7 +10,6 @@ namespace AerServ
 		/// <summary>Whether the network has an ad to give; set by the host.</summary>
 		public static bool fill = true;
 		public static string sdkId;
-		public static bool bannerShown;
 		/// <summary>The last banner asked for: placement, width, height, position (0 top).</summary>
 		public static object[] banner;
 		static OnAerServEvent bannerCallback, adCallback;
@@ -21,11 +20,11 @@ namespace AerServ
 		{
 			bannerCallback = callback;
 			banner = new object[] { placement, width, height, position };
-			bannerShown = fill;
 			callback(fill ? 1 : 0, placement);
 		}
 
-		public static void KillBanner() { bannerShown = false; }
+		// A late answer for a killed banner still reaches its callback, as over a network.
+		public static void KillBanner() { }
 
 		public static void PreloadInterstitial(string placement, OnAerServEvent callback, object options)
 		{
