@@ -147,7 +147,7 @@ static class Program
 		game.LoadVehicle(car);
 		amplitude.LogEvent("level_started", new Dictionary<string, object> { { "level", game.LevelIndex } });
 		story.PlayDialog(StoryManager.DialogType.Start);
-		PlayDialog(windows, () => game.IsPaused);
+		PlayDialog(windows, () => menus[2].activeSelf);
 		closeButton.SendMessage("OnMouseUpAsButton");
 		game.StartGame();
 

@@ -257,18 +257,17 @@ public class AerServProvider : MonoBehaviour, IProvider, IBannerProvider, IVideo
 
                 if (type == AerServType.video)
                 {
-                    // The event is raised before the flags change, so a handler calling
-                    // IsVideoAvailable still sees false.
-                    OnVideoCachedSuccessfulEvent("AS");
+                    // The flags change before the event is raised, so a handler can show the video.
                     isVideoCached = true;
                     whileVideoCaching = false;
+                    OnVideoCachedSuccessfulEvent("AS");
                 }
 				else if (type == AerServType.interstitial)
 				{
-					// As with video, IsCached is still false inside this handler.
-					OnInterstitialCachedSuccessfulEvent("AS");
+					// As with video, a handler can show the cached interstitial.
 					hasCachedInterstitial = true;
 					whileCachingInterstitial = false;
+					OnInterstitialCachedSuccessfulEvent("AS");
 				}
                 break;
             case 7:
@@ -328,7 +327,7 @@ public class AerServProvider : MonoBehaviour, IProvider, IBannerProvider, IVideo
     }
     private void OnClickOnBanner()
     {
-        if (ClickOnBannerEvent != null) ClickOnBannerEvent("AR");
+        if (ClickOnBannerEvent != null) ClickOnBannerEvent("AS");
     }
 
     /// <summary>
@@ -436,6 +435,8 @@ public class AerServProvider : MonoBehaviour, IProvider, IBannerProvider, IVideo
 			else 
 			{
 				OnGetInterstitialRequestEvent("AS", variant);
+				// The load takes the place of a pending preload, so a failure now is the ad's.
+				whileCachingInterstitial = false;
 				AerServ.SDK.LoadInterstitial(interstitialId, AerServInterstitialEventCallBack, null);
 			}
         }

@@ -13,8 +13,14 @@ public class ParticleWaypointVisualFlags : WaypointVisual
 	private Color color; // color for (re)generating particles color.
 	
 	private float visibility = 1.0f;
+	private float[] fullAlphas; // each system's start alpha at full visibility
 	
 	public ParticleSystem[] particles = new ParticleSystem[3];
+	
+	void Awake()
+	{
+		fullAlphas = System.Array.ConvertAll(particles, p => p.startColor.a);
+	}
 	
 	//COORDINATES IN WORLD SPACE
 	
@@ -91,8 +97,8 @@ public class ParticleWaypointVisualFlags : WaypointVisual
 		for(int i = 0; i < particles.Length; i++)
 		{
 			var color = particles[i].startColor;
-			// Scales the current alpha, so calls compound: 0.5 applied twice leaves a quarter.
-			color.a *= visibility;
+			// Scales the full alpha, so calls do not compound.
+			color.a = fullAlphas[i] * visibility;
 			particles[i].startColor = color;
 		}
 	}
@@ -102,9 +108,8 @@ public class ParticleWaypointVisualFlags : WaypointVisual
 		for(int i = 0; i < particles.Length; i++)
 		{
 			var newColor = color;
-			// Builds on the current alpha, which may already have been scaled, so fading compounds
-			// here too.
-			newColor.a = particles[i].startColor.a * visibility;
+			// Keeps the full alpha times the visibility, so recolouring does not undo fading.
+			newColor.a = fullAlphas[i] * visibility;
 			particles[i].startColor = newColor;
 		}
 	}

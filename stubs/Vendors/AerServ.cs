@@ -9,6 +9,8 @@ namespace AerServ
 	{
 		/// <summary>Whether the network has an ad to give; set by the host.</summary>
 		public static bool fill = true;
+		/// <summary>Whether preloads stay unanswered for now, as over a slow network; set by the host.</summary>
+		public static bool slow;
 		public static string sdkId;
 		/// <summary>The last banner asked for: placement, width, height, position (0 top).</summary>
 		public static object[] banner;
@@ -29,7 +31,7 @@ namespace AerServ
 		public static void PreloadInterstitial(string placement, OnAerServEvent callback, object options)
 		{
 			adCallback = callback;
-			callback(fill ? 5 : 0, placement);
+			if (!slow) callback(fill ? 5 : 0, placement);
 		}
 
 		public static void LoadInterstitial(string placement, OnAerServEvent callback, object options)

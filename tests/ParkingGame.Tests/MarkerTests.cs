@@ -136,11 +136,14 @@ namespace ParkingGame.Tests
 			Waypoint gate = Gates(1)[0];
 			ParticleSystem[] particles = gate.waypointVisualInstance.particles;
 			gate.SetActive(0.5f);
-			Assert.All(particles, p => Assert.Equal(0.5f, p.startColor.a));
+			gate.SetActive(0.5f);
+			gate.waypointVisualInstance.Color = Color.red;
+			gate.waypointVisualInstance.Color = Color.red;
+			Assert.All(particles, p => Assert.Equal(new Color(1, 0, 0, 0.5f), p.startColor));
 			gate.SetActive(0);
 			Assert.All(particles, p => Assert.False(p.gameObject.activeSelf));
 			gate.SetActive(1);
-			Assert.All(particles, p => Assert.True(p.gameObject.activeSelf));
+			Assert.All(particles, p => Assert.True(p.gameObject.activeSelf && p.startColor.a == 1));
 		}
 	}
 }

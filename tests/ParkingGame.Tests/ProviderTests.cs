@@ -38,6 +38,7 @@ namespace ParkingGame.Tests
 		void Aer()
 		{
 			Ads.fill = true;
+			Ads.slow = false;
 			var p = Make<AerServProvider>();
 			((IProvider)p).Initialize(null, new[] { "sdk", "small", "big", "video", "inter" });
 			((IProvider)p).FalseBackFromBackgroundEvent += () => log.Add("back");
@@ -174,7 +175,7 @@ namespace ParkingGame.Tests
 			Ads.Fail(false);
 			Assert.DoesNotContain("videoFail", log);
 			Engine.Step(0.1f);
-			Assert.Equal(new[] { "back", "click AR", "notShown", "request a", "display", "back", "endOfAd", "request b", "cached AS",
+			Assert.Equal(new[] { "back", "click AS", "notShown", "request a", "display", "back", "endOfAd", "request b", "cached AS",
 				"display", "back", "endOfAd", "videoRequest v", "videoCached AS", "videoDisplay", "videoFail" }, log);
 		}
 
@@ -220,6 +221,19 @@ namespace ParkingGame.Tests
 			ads.ShowAd("a");
 			ads.ShowAd("b");
 			Assert.Equal(new[] { "request a", "display" }, log);
+		}
+
+		[Fact]
+		public void AerServAdFailingWhileAPreloadPendsIsReportedAndFreesShowAd()
+		{
+			Aer();
+			Ads.slow = true;
+			cache.CacheInterstitial("b");
+			Ads.fill = false;
+			ads.ShowAd("a");
+			Ads.fill = true;
+			ads.ShowAd("c");
+			Assert.Equal(new[] { "request b", "request a", "adFail", "request c", "display" }, log);
 		}
 
 		[Fact]

@@ -71,9 +71,8 @@ namespace ParkingGame.Tests
 		{
 			Load(Talk);
 			level.storyStartData.avatars = new[] { new StoryLevelElement.AvatarTextures { characterName = "Bob", avatarTexturePath = "Story/fail_universal" } };
-			game.PauseLevel(true);
 			story.PlayDialog(Start);
-			Assert.True(Open("StoryMenu"));
+			Assert.True(Open("StoryMenu") && game.IsPaused);
 
 			float time = Run();
 
@@ -136,7 +135,7 @@ namespace ParkingGame.Tests
 		[Fact]
 		public void SpeakerWithoutAWindowIsSkipped()
 		{
-			Load(new[] { Line("Anna", "One"), Line("Bob", "Two"), Line("Cid", "Three"), Line("Anna", "Four") });
+			Load(new[] { Line("Eve"), Line("Anna", "One"), Line("Bob", "Two"), Line("Cid", "Three"), Line("Anna", "Four") });
 			story.PlayDialog(Start);
 			Run();
 

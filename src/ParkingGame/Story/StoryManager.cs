@@ -244,8 +244,8 @@ namespace ParkingGame.Story
 					{
 						CurrentDialog = storyLevelElement.storyStartData;
 						MenuManager.Instance.OpenMenu("StoryMenu", false);
-						// The level stays unpaused while the start dialog plays.
-						GameManager.Instance.PauseLevel(false);
+						// The level is paused while the start dialog plays; HandleWindowClosed unpauses it.
+						GameManager.Instance.PauseLevel(true);
 						SetupDialogWindows(CurrentDialog);
 						OpenDialogWindows();
 					}
@@ -371,7 +371,10 @@ namespace ParkingGame.Story
 			currentDialogIndex = 0;
 			currentWindow = null;
 			
-			PlayLinesAt(currentDialogIndex);
+			if(PlayLinesAt(currentDialogIndex) == false)
+			{
+				HandleDialogFinished();
+			}
 		}
 		
 		private void HandleDialogFinished()

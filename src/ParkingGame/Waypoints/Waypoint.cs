@@ -76,6 +76,7 @@ namespace ParkingGame.Waypoints
 				GameManager.Instance.LevelLoaded += HandleRegisterAtPenalty;
 			}
 
+			if(GameManager.Instance == null) return;
 			if(GameManager.Instance.Vehicle != null)
 			{
 				InitVisuals();
@@ -136,7 +137,7 @@ namespace ParkingGame.Waypoints
 			// The gate counts only when it is the penalty manager's current gate and a vehicle
 			// enters while the game is not paused. CanGo then blocks repeats until the next
 			// LevelLoaded.
-			if (OffroadPenaltyManager.instance.ActualGate == 10 - WaypointIndex && CanGo && collider.gameObject.layer == vehicleLayer && !GameManager.Instance.IsPaused)
+			if (OffroadPenaltyManager.instance != null && OffroadPenaltyManager.instance.ActualGate == 10 - WaypointIndex && CanGo && collider.gameObject.layer == vehicleLayer && !GameManager.Instance.IsPaused)
 			{
 				VisitWaypoint();
 				OffroadPenaltyManager.instance.GateReached();
@@ -203,7 +204,7 @@ namespace ParkingGame.Waypoints
                     waypointVisualType = WaypointVisualType.Default;
             }
 			
-			TransformValue[] trValues = (TransformValue[])elementParameters["childrenTransforms"];
+			TransformValue[] trValues = elementParameters != null && elementParameters.ContainsKey("childrenTransforms") ? (TransformValue[])elementParameters["childrenTransforms"] : new TransformValue[0];
 			
 			// Saved entries beyond childTransforms are ignored, and children without an entry keep
 			// their pose.
@@ -221,7 +222,7 @@ namespace ParkingGame.Waypoints
 		
 		void ResetTransformsForPoles()
 		{
-			TransformValue[] trValues = (TransformValue[])elementParameters["childrenTransforms"];
+			TransformValue[] trValues = elementParameters != null && elementParameters.ContainsKey("childrenTransforms") ? (TransformValue[])elementParameters["childrenTransforms"] : new TransformValue[0];
 			
 			for(int i = 0; i < trValues.Length; ++i)
 			{
