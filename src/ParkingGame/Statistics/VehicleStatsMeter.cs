@@ -59,7 +59,7 @@ namespace ParkingGame.Statistics
 		/// Tuning values captured in Start so the temporary wheel-spin in Wait can restore them
 		/// afterwards.
 		/// </summary>
-		private float mmaxThrotleForward, mmaxThrotleReverse, FrontForwardGrip, RearForwardGrip;
+		private float maxThrottleForward, maxThrottleReverse, FrontForwardGrip, RearForwardGrip;
 		public bool isSlipping = false;
 		public float SlipFaster;
 		#endregion
@@ -70,8 +70,8 @@ namespace ParkingGame.Statistics
 			CollisionCount = 0;
 			vehicle = GetComponent<Vehicle>();
 			
-			mmaxThrotleForward = vehicle.GetComponent<TouchScreenCarController>().maxThrottleInForward;
-			mmaxThrotleReverse = vehicle.GetComponent<TouchScreenCarController>().maxThrottleInReverse;
+			maxThrottleForward = vehicle.GetComponent<TouchScreenCarController>().maxThrottleInForward;
+			maxThrottleReverse = vehicle.GetComponent<TouchScreenCarController>().maxThrottleInReverse;
 			FrontForwardGrip = vehicle.GetComponent<Axles> ().frontAxle.forwardGripFactor;
 			RearForwardGrip = vehicle.GetComponent<Axles> ().rearAxle.forwardGripFactor;
 			vehicle.VehicleCollision += HandleVehicleCollision;
@@ -144,8 +144,8 @@ namespace ParkingGame.Statistics
 			vehicle.GetComponent<CarDynamics> ().physicMaterials [1].grip = 1;
 			vehicle.GetComponent<CarDynamics> ().physicMaterials [2].grip = 1f;
 			vehicle.GetComponent<CarDynamics> ().physicMaterials [3].grip = 1f;
-			vehicle.GetComponent<TouchScreenCarController>().maxThrottleInForward = mmaxThrotleForward;
-			vehicle.GetComponent<TouchScreenCarController>().maxThrottleInReverse = mmaxThrotleReverse;
+			vehicle.GetComponent<TouchScreenCarController>().maxThrottleInForward = maxThrottleForward;
+			vehicle.GetComponent<TouchScreenCarController>().maxThrottleInReverse = maxThrottleReverse;
 			vehicle.GetComponent<Axles> ().rearAxle.forwardGripFactor = RearForwardGrip;
 			vehicle.GetComponent<Axles> ().frontAxle.forwardGripFactor = FrontForwardGrip;
 			isSlipping = false;

@@ -164,21 +164,21 @@ namespace ParkingGame.Story
 			float[] lineTimes = new float[line.lines.Length];
 			for(int i = 0; i < line.lines.Length; ++i)
 			{
-				int letterCount = 0;
+				int wordCount = 0;
 				for(int j = 0; j < line.lines[i].Length; ++j)
 				{
 					if(char.IsWhiteSpace(line.lines[i][j]))
 					{
-						letterCount++;
+						wordCount++;
 						for(;j < line.lines[i].Length-1 && char.IsWhiteSpace(line.lines[i][j+1]);++j)
 						{
 							
 						}
 					}
 				}
-				letterCount++;
+				wordCount++;
 				
-				lineTimes[i] = Mathf.Max(StoryManager.Instance.minimumLineTime, letterCount / StoryManager.Instance.worldsPerSecond);
+				lineTimes[i] = Mathf.Max(StoryManager.Instance.minimumLineTime, wordCount / StoryManager.Instance.worldsPerSecond);
 			}
 			return lineTimes;
 		}

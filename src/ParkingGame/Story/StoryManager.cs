@@ -396,14 +396,14 @@ namespace ParkingGame.Story
 			}
 		}
 		
-		private bool PlayLinesAt(int linexIndex)
+		private bool PlayLinesAt(int lineIndex)
 		{
 			int windowIndex;
 			
-			if(characterWindowMap.TryGetValue(CurrentDialog.dialogText[linexIndex].characterName.ToLower(), out windowIndex))
+			if(characterWindowMap.TryGetValue(CurrentDialog.dialogText[lineIndex].characterName.ToLower(), out windowIndex))
 			{
 				currentWindow = lineWindows[windowIndex];
-				currentWindow.PlayMessage(CurrentDialog.dialogText[linexIndex]);
+				currentWindow.PlayMessage(CurrentDialog.dialogText[lineIndex]);
 
 				return true;
 			}
