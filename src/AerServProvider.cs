@@ -60,12 +60,6 @@ public class AerServProvider : MonoBehaviour, IProvider, IBannerProvider, IVideo
 
     public event AdAction FalseBackFromBackgroundEvent;
 
-    static AerServ.OnAerServEvent aiv;
-    static AerServ.OnAerServEvent aiw;
-    static AerServ.OnAerServEvent aix;
-    static AerServ.OnAerServEvent aiy;
-    static AerServ.OnAerServEvent aiz;
-
     /// <summary>
     /// ids must hold at least five entries, in this order: SDK id, small banner, big banner, video
     /// and interstitial placement. A shorter array throws IndexOutOfRangeException after InitSdk
