@@ -24,7 +24,7 @@ public class ParticleWaypointVisualBuoy : WaypointVisual
 	{
 		if(frame != null)
 		{
-			FrameVisualSquare outline = (FrameVisualSquare)Instantiate(frame);
+			FrameVisualSquare outline = Instantiate(frame);
 			outline.transform.localRotation = Quaternion.identity;
 			outline.Size = bounds.size;
 			outline.name = "OutlineFrame";

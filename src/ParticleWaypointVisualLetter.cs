@@ -71,7 +71,7 @@ public class ParticleWaypointVisualLetter : WaypointVisual
 		set
 		{ 
 			// Set a size.
-			transform.localScale = new Vector3(0.33333334f * value.x/startingBounds.size.x, 0.2f * value.y/startingBounds.size.y, value.z/startingBounds.size.z);
+			transform.localScale = new Vector3(1f / 3f * value.x/startingBounds.size.x, 0.2f * value.y/startingBounds.size.y, value.z/startingBounds.size.z);
 		}
 	}
 	

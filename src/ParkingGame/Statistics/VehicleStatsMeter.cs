@@ -220,8 +220,7 @@ namespace ParkingGame.Statistics
 		/// </summary>
 		private int InitNotificationsCount(float distanceCurrent, float distanceStart)
 		{
-			int count = (int)((distanceCurrent + distanceStart) / distanceNotificationThreshold);
-			return count;
+			return (int)((distanceCurrent + distanceStart) / distanceNotificationThreshold);
 		}
 		
 		/// <summary>
